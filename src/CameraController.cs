@@ -140,7 +140,7 @@ public class CameraController : MonoBehaviour
     {
         metrics = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>();
 
-        metrics.flurryEvent("Comic dwell time", true);
+        metrics.flurryEvent("Comic dwell time", true, false);
         // Only the colliders of the page showing stay active, so a raycast tap can only hit panels
         // on the current page. Without the cover, page one (index 2) is the start page and its
         // colliders keep their scene state.

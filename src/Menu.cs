@@ -639,6 +639,13 @@ public class Menu : MonoBehaviour
 
 	void DisableAll3DOnClicks()
 	{
+		more_apps_button.enabled = false;
+		web_shooter_button.enabled = false;
+		bring_spidey_to_life_button.enabled = false;
+		read_comic_button.enabled = false;
+		reveal_more_pages_button.enabled = false;
+		comicButtonOn.enabled = false;
+		comicFaceCapture.enabled = false;
 	}
 
 	/// <summary>
