@@ -1,18 +1,21 @@
 // The scenes the engine would load, by name: each builder makes just the objects, colliders, clips and
 // field values its scripts use. Art and models are missing: renderers and clips stand in for them.
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using static Build;
 
 public static partial class Scenes
 {
+	/// <summary>Registers each scene by name; a scene's builder is the method of the same name.</summary>
 	public static void Register()
 	{
-		EngineHost.RegisterScene("Boot", Boot);
-		EngineHost.RegisterScene("Menu", Menu);
-		foreach (string name in new[] { "Practice", "Bring_spidey_to_life", "DVD_PhotoShoot", "Comic", "DVD_Unlock", "WhatsNext",
-			"MeetSpidey", "MeetSpidey_Flyer", "MeetSpidey_TruckAndComic", "MeetSpidey_InStore" })
-			EngineHost.RegisterScene(name, () => { });
+		foreach (string name in new[] { "Boot", "Menu", "Practice", "Bring_spidey_to_life", "DVD_PhotoShoot", "Comic", "DVD_Unlock",
+			"WhatsNext", "MeetSpidey", "MeetSpidey_Flyer", "MeetSpidey_TruckAndComic", "MeetSpidey_InStore" })
+		{
+			MethodInfo build = typeof(Scenes).GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic);
+			EngineHost.RegisterScene(name, build == null ? () => { } : () => build.Invoke(null, null));
+		}
 	}
 
 	/// <summary>The first scene: initialisation, analytics and the scene loader with the menu music.</summary>
