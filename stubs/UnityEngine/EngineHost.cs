@@ -112,9 +112,18 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> Objects() { return objects.ToArray(); }
 
+		/// <summary>Takes an object and its children out of the scene, as a prefab that scripts instantiate.</summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			objects.Remove(go);
+			go.inScene = false;
+			foreach (Transform child in go.transform.children) Prefab(child.gameObject);
+			return go;
+		}
+
 		// ---------- objects ----------
 
-		internal static void Register(GameObject go) { objects.Add(go); }
+		internal static void Register(GameObject go) { objects.Add(go); go.inScene = true; }
 
 		static IEnumerable<MonoBehaviour> Behaviours()
 		{
@@ -135,7 +144,7 @@ namespace UnityEngine
 
 		static void Wake(Component c)
 		{
-			if (c.destroyed || !c.owner.isActive) return;
+			if (c.destroyed || !c.owner.isActive || !c.owner.inScene) return;
 			if (c is MonoBehaviour mb)
 			{
 				if (mb.awoken) return;

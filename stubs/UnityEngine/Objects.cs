@@ -55,7 +55,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal List<Component> components = new List<Component>();
-		internal bool isActive = true, keepOnLoad;
+		internal bool isActive = true, keepOnLoad, inScene;
 		public string tag = "Untagged";
 		public int layer;
 
