@@ -27,7 +27,7 @@ public class UIElement
 	internal Vector2 _size;
 	internal Vector3 _scale = Vector3.one;
 	internal int id;
-	bool _hidden;
+	bool _hidden, _hiddenByParent;
 
 	internal UIElement(UIToolkit kit, Vector3 local, Vector2 size)
 	{
@@ -60,16 +60,26 @@ public class UIElement
 		_size = new Vector2(width, height);
 	}
 
+	// Children follow their parent: hidden with it, and back to their own state when it shows again.
 	public bool hidden
 	{
-		get { return _hidden; }
+		get { return _hidden || _hiddenByParent; }
 		set
 		{
 			_hidden = value;
-			foreach (UIElement e in UIRunner.all.ToArray())
-				if (e != this && owns(e))
-					e.hidden = value;
+			_hiddenByParent = false;
+			follow();
 		}
+	}
+
+	void follow()
+	{
+		foreach (UIElement e in UIRunner.all.ToArray())
+			if (e != this && owns(e))
+			{
+				e._hiddenByParent = hidden;
+				e.follow();
+			}
 	}
 
 	internal virtual bool owns(UIElement e)
