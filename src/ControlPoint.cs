@@ -419,7 +419,8 @@ void InitializePointFace()
 		int extra_length;
 		// The longer side of the bounds sets the square; half the difference is the centering
 		// offset. Bounds 100 by 60 give length 100 and extra_length 20.
-		if(bR.x - tL.x > bR.y - tL.y)
+		bool wide = bR.x - tL.x > bR.y - tL.y;
+		if(wide)
 		{
 			length = (int)(bR.x - tL.x);
 			extra_length = length-(int)(bR.y - tL.y);
@@ -441,13 +442,12 @@ void InitializePointFace()
 			}
 		}
 		
-		// The x coordinate is mirrored into the square, and y keeps its offset from the top-left
-		// corner.
+		// The x coordinate is mirrored into the square, and the shorter side is centred by extra_length.
 		for(int a = (int)tL.x; a < bR.x; a++)
 		{
 			for(int b = (int) tL.y; b < bR.y; b++ )
 			{
-				newTex.SetPixel(length - (a - (int) tL.x + extra_length), b - (int) tL.y, screenShot.GetPixel(a, b));
+				newTex.SetPixel(length - (a - (int) tL.x + (wide ? 0 : extra_length)), b - (int) tL.y + (wide ? extra_length : 0), screenShot.GetPixel(a, b));
 			}
 		}
 		

@@ -1,6 +1,6 @@
 // Stand-in for the engine's cameras, renderers, textures and physics. Nothing is drawn but what the scripts
 // read back: the screen is the device camera's picture while an AR or web camera is on, else the camera's
-// clear colour, with every enabled line renderer drawn over it in its material's colour, one pixel wide.
+// clear colour, with every enabled line renderer drawn over it in its material's colour and its width.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,9 +89,14 @@ namespace UnityEngine
 				Vector3 a = WorldToScreenPoint(line.positions[i]), b = WorldToScreenPoint(line.positions[i + 1]);
 				int x0 = (int)(a.x * sx), y0 = (int)(a.y * sy), x1 = (int)(b.x * sx), y1 = (int)(b.y * sy);
 				int dx = Math.Abs(x1 - x0), dy = -Math.Abs(y1 - y0), stepX = x0 < x1 ? 1 : -1, stepY = y0 < y1 ? 1 : -1, err = dx + dy;
+				// The line's width at this vertex, in pixels on screen: a square brush of that side.
+				float width = line.startWidth + (line.endWidth - line.startWidth) * i / (line.positions.Length - 1);
+				int n = Math.Max(1, (int)Math.Round((WorldToScreenPoint(line.positions[i] + transform.rotation * Vector3.up * width).y - a.y) * sy));
 				while (true)
 				{
-					if (x0 >= 0 && x0 < w && y0 >= 0 && y0 < h) px[y0 * w + x0] = line.material.color;
+					for (int y = y0 - n / 2; y < y0 - n / 2 + n; y++)
+						for (int x = x0 - n / 2; x < x0 - n / 2 + n; x++)
+							if (x >= 0 && x < w && y >= 0 && y < h) px[y * w + x] = line.material.color;
 					if (x0 == x1 && y0 == y1) break;
 					int e2 = 2 * err;
 					if (e2 >= dy) { err += dy; x0 += stepX; }
@@ -118,7 +123,9 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		internal Vector3[] positions = new Vector3[0];
+		internal float startWidth = 1f, endWidth = 1f;
 		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 	}
 
