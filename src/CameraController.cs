@@ -331,6 +331,7 @@ public class CameraController : MonoBehaviour
             // of the way.
             progress = Mathf.Pow(elapsed_Time / duration, 2);
         }
+        camera.fieldOfView = new_fov;
     }
 	
     //Functions to be called to change pages
@@ -1198,12 +1199,7 @@ public class CameraController : MonoBehaviour
 	
 	        SVbutton.onTouchUpInside += delegate(UIButton sender)
 	        {
-	            if (social_chosen == -1)
-	            {
-	                social_chosen = 2;
-	            }
-	
-	            StartCoroutine(TakePhoto());
+	            savePopup.hidden = false;
 	        };
 	
 	        MAbutton.onTouchUpInside += delegate(UIButton sender)

@@ -55,6 +55,7 @@ public class InstantReplay : MonoBehaviour
 				m_ARCamera.targetTexture = null;
 				m_OrthoCamera.gameObject.SetActiveRecursively(false);
 				m_Capturing = false;
+				m_CaptureCount = 0;
 			}			
 		}
 
