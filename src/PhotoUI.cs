@@ -587,7 +587,7 @@ public class PhotoUI : MonoBehaviour
             case 0:
                 mMeetSpideyScene = MeetSpideyScene.FLYER;
                 yield return StartCoroutine(SceneLoader.Instance.streamScene("MeetSpidey_Flyer", true, true));
-                flurry.EnableTracker("Flyer_Scene");
+                flurry.EnableTracker(photoExperience = "Flyer_Scene");
                 // Rebuilds the popups after the stream so their buttons read the scene-cache flags
                 // again and show launch instead of download. This replaces the popUpLayouts array
                 // with new layouts.
@@ -597,7 +597,7 @@ public class PhotoUI : MonoBehaviour
             case 1:
                 mMeetSpideyScene = MeetSpideyScene.COMIC;
                 yield return StartCoroutine(SceneLoader.Instance.streamScene("MeetSpidey_TruckAndComic", true, true));
-                flurry.EnableTracker("PhotoExperience3");
+                flurry.EnableTracker(photoExperience = "PhotoExperience3");
                 SetUpPopUps();
                 break;
             

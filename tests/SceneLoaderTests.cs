@@ -5,10 +5,18 @@ public class SceneLoaderTests
 {
 	const string Version = "1.0";
 
+	// The streamed scene's own content needs the MeetSpidey hub; these tests are about the loading.
+	static Session Boot()
+	{
+		Session s = new Session();
+		EngineHost.RegisterScene("MeetSpidey_Flyer", () => { });
+		return s;
+	}
+
 	[Fact]
 	public void DownloadableSceneGoesThroughThePromptUntilItIsAnswered()
 	{
-		using Session s = new Session();
+		using Session s = Boot();
 		SceneLoader.loadScene("Practice");
 		s.Run("frames 2");
 		Assert.Equal("Web-slinger", EtceteraAndroid.ShownAlertTitle);
@@ -42,7 +50,7 @@ public class SceneLoaderTests
 	[Fact]
 	public void StreamingNeedsTheInternetUnlessCachedAndLoadsAdditivelyWhenAsked()
 	{
-		using Session s = new Session();
+		using Session s = Boot();
 		s.Run("net off");
 		SceneLoader.Instance.StartCoroutine(SceneLoader.Instance.streamScene("MeetSpidey_Flyer", true, true));
 		s.Run("frames 3");
