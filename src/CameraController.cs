@@ -1200,6 +1200,8 @@ public class CameraController : MonoBehaviour
 	        SVbutton.onTouchUpInside += delegate(UIButton sender)
 	        {
 	            savePopup.hidden = false;
+	            btnSaveOne.hidden = false;
+	            btnSaveAll.hidden = false;
 	        };
 	
 	        MAbutton.onTouchUpInside += delegate(UIButton sender)
