@@ -11,17 +11,6 @@ public class ComicTests
 	static InstantReplay Replay { get { return Session.Find<InstantReplay>("InstantReplay"); } }
 	static string Shot { get { return Application.temporaryCachePath + "/screenshot.png"; } }
 
-	/// <summary>The comic opened with the trigger prefs set (the menu sets all three to 1).</summary>
-	static Session Comic(int first, int second, int third)
-	{
-		Session s = new Session();
-		PlayerPrefs.SetInt("FirstTriggerHasBeenUnlocked", first);
-		PlayerPrefs.SetInt("SecondTriggerHasBeenUnlocked", second);
-		PlayerPrefs.SetInt("ThirdTriggerHasBeenUnlocked", third);
-		SceneLoader.loadScene("Comic");
-		return s.Run("frames 2");
-	}
-
 	// Only the colliders of the page showing are active.
 	static void OnlyPanelsOf(int page)
 	{
@@ -59,7 +48,7 @@ public class ComicTests
 	[InlineData(0, 0, 0, "2", "2")]
 	public void PagesTurnInOrderWithTheLocksApplied(int first, int second, int third, string forward, string back)
 	{
-		using Session s = Comic(first, second, third);
+		using Session s = Session.WithTriggers("Comic", first, second, third);
 		if (third == 0) s.Run("press button-close.png");
 		foreach (var (swipe, pages) in new[] { ("left", forward), ("right", back) })
 			foreach (char page in pages)
@@ -73,7 +62,7 @@ public class ComicTests
 	[Fact]
 	public void ZoomedSwipesStepPanelsAndTurnThePagePastEitherEnd()
 	{
-		using Session s = Comic(1, 1, 1);
+		using Session s = Session.WithTriggers("Comic", 1, 1, 1);
 		s.Run("swipe left", "wait 1", "tap Page-2-Panel-1", "wait 1.1", "swipe right", "wait 1.1");
 		Assert.Equal(1, Page);
 		Assert.False(Reader.is_zoomed);
@@ -109,7 +98,7 @@ public class ComicTests
 	[Fact]
 	public void RevealMorePopupBlocksPagingUntilClosedAndItsBodyOpensTheUnlock()
 	{
-		using Session s = Comic(1, 1, 0);
+		using Session s = Session.WithTriggers("Comic", 1, 1, 0);
 		s.Run("swipe left", "press comic-arrowright.png", "tap Page-2-Panel-1");
 		Assert.Equal(2, Page);
 		Assert.False(Reader.is_zoomed);
@@ -168,7 +157,7 @@ public class ComicTests
 	[InlineData(1, 0, 0, 2)]
 	public void AllPagesStitchTheUnlockedPagesSideBySide(int first, int second, int third, int pages)
 	{
-		using Session s = Comic(first, second, third);
+		using Session s = Session.WithTriggers("Comic", first, second, third);
 		if (third == 0) s.Run("press button-close.png");
 		s.Run("swipe left", "wait 1", "press button-next.png", "wait 0.3", "press icon-save.png", "press button-allpages.png", "wait 6");
 		Assert.Equal(pages, s.Count("Getting screenshot of page"));

@@ -8,19 +8,10 @@ public class DVDUnlockTests
 	static float Alpha(string sprite) { return Session.Field<UISprite>(Unlock, sprite).alpha; }
 	static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
 
-	// The Menu marks all pages unlocked at boot: a new user's prefs are cleared before the scene loads.
-	static Session Fresh()
-	{
-		Session s = new Session();
-		foreach (string n in new[] { "First", "Second", "Third" }) PlayerPrefs.SetInt(n + "TriggerHasBeenUnlocked", 0);
-		SceneLoader.loadScene("DVD_Unlock");
-		return s.Run("frames 2");
-	}
-
 	[Fact]
 	public void PagesUnlockInTurnThenTheComicOpensWithTheFace()
 	{
-		using Session s = Fresh();
+		using Session s = Session.WithTriggers("DVD_Unlock", 0, 0, 0);
 		s.Run("show ComicPage1", "wait 1");
 		Assert.Equal(1f, Alpha("unlock_Success"));
 		Assert.Equal(1, Pref("FirstTriggerHasBeenUnlocked"));
@@ -52,7 +43,7 @@ public class DVDUnlockTests
 	[Fact]
 	public void PagesCountInOrderOnlyWhileNoPopupIsOpen()
 	{
-		using Session s = Fresh();
+		using Session s = Session.WithTriggers("DVD_Unlock", 0, 0, 0);
 		s.Run("show ComicPage3", "show ComicPage2");
 		Assert.Equal(1, Pref("FirstTriggerHasBeenUnlocked"));
 		Assert.Equal(0, Pref("SecondTriggerHasBeenUnlocked"));

@@ -43,7 +43,7 @@ public class PhotoShootTests
 			foreach (int y in new[] { 0, face.height - 1 })
 				Assert.Equal(0f, face.GetPixel(x, y).a);
 		Assert.Equal(1, s.Count("Saving picture at"));
-		Assert.Equal(new[] { "event Page : First Comic Page Reached", "event Comic Pic Taken" }, FlurryAndroid.Events.Skip(events).Take(2));
+		Assert.Equal(new[] { "event Page : First Comic Page Reached", "event Comic Pic Taken", "timed Comic dwell time" }, FlurryAndroid.Events.Skip(events));
 		Assert.Equal(1, PlayerPrefs.GetInt("isTextureReady"));
 		Assert.Equal("Comic", EngineHost.LoadedLevel);
 	}

@@ -41,6 +41,17 @@ public sealed class Session : IDisposable
 	}
 	public bool Logged(string text) { return Count(text) > 0; }
 
+	/// <summary>Boots, sets the comic-page trigger prefs (the menu sets all three to 1), then opens the scene.</summary>
+	public static Session WithTriggers(string scene, int first, int second, int third)
+	{
+		Session s = new Session();
+		PlayerPrefs.SetInt("FirstTriggerHasBeenUnlocked", first);
+		PlayerPrefs.SetInt("SecondTriggerHasBeenUnlocked", second);
+		PlayerPrefs.SetInt("ThirdTriggerHasBeenUnlocked", third);
+		SceneLoader.loadScene(scene);
+		return s.Run("frames 2");
+	}
+
 	public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 	public static T Field<T>(object target, string name)
 	{
