@@ -84,6 +84,7 @@ namespace UnityEngine
 		void DrawLine(LineRenderer line, Color[] px, int w, int h)
 		{
 			float sx = (float)w / pixelWidth, sy = (float)h / pixelHeight;
+			Color color = line.material.color;
 			for (int i = 0; i + 1 < line.positions.Length; i++)
 			{
 				Vector3 a = WorldToScreenPoint(line.positions[i]), b = WorldToScreenPoint(line.positions[i + 1]);
@@ -96,7 +97,7 @@ namespace UnityEngine
 				{
 					for (int y = y0 - n / 2; y < y0 - n / 2 + n; y++)
 						for (int x = x0 - n / 2; x < x0 - n / 2 + n; x++)
-							if (x >= 0 && x < w && y >= 0 && y < h) px[y * w + x] = line.material.color;
+							if (x >= 0 && x < w && y >= 0 && y < h) px[y * w + x] = color;
 					if (x0 == x1 && y0 == y1) break;
 					int e2 = 2 * err;
 					if (e2 >= dy) { err += dy; x0 += stepX; }
