@@ -1324,11 +1324,12 @@ public class CameraController : MonoBehaviour
         
         
         Resources.UnloadUnusedAssets();
-        // The stitcher gets its own coroutine and is not awaited. The UI is restored and the pages
-        // flipped back while it runs.
+        // The stitch is awaited so the strip is on disk before it goes to the gallery.
         yield return new WaitForSeconds(1f);
-        StartCoroutine(ComicPageStitcher.StitchTextures(pathForSavedImage, fileName, pageTextures.ToArray()));
+        yield return StartCoroutine(ComicPageStitcher.StitchTextures(pathForSavedImage, fileName, pageTextures.ToArray()));
 		Debug.Log("Saved comic-strip to: " + pathForSavedImage + "/" + fileName);
+        SocialNetworking.Instance.globalFileName = fileName;
+        SocialNetworking.Instance.SaveImage();
 
         //unhide UI & set current page back to original
         Resources.UnloadUnusedAssets();

@@ -259,7 +259,7 @@ public class Menu : MonoBehaviour
 		twitterButton.positionFromCenter (0, 0);
 		twitterButton.onTouchUpInside +=  delegate(UIButton sender)
 		{
-			SocialNetworking.Instance.FacebookLogin ();
+			TwitterAndroid.login ();
 		};
 
 		//Support

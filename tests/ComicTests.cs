@@ -161,8 +161,10 @@ public class ComicTests
 		if (third == 0) s.Run("press button-close.png");
 		s.Run("swipe left", "wait 1", "press button-next.png", "wait 0.3", "press icon-save.png", "press button-allpages.png", "wait 6");
 		Assert.Equal(pages, s.Count("Getting screenshot of page"));
+		string[] gallery = Directory.GetFiles(Path.Combine(s.Data, "gallery"));
+		Assert.Single(gallery);
 		Texture2D strip = new Texture2D(1, 1);
-		strip.LoadImage(File.ReadAllBytes(Shot));
+		strip.LoadImage(File.ReadAllBytes(gallery[0]));
 		Assert.Equal(new[] { pages * Screen.width, Screen.height }, new[] { strip.width, strip.height });
 		Assert.False(Reader.is_zoomed);
 		Assert.Equal(third == 1 ? 1 : 2, Page);

@@ -45,6 +45,9 @@ public class MenuTests
 		s.Run("tap BUtton_SpideyToLife_Off_G", "press popup-settings-fb.png", "press popup-settings-support.png");
 		Assert.Equal("Menu", EngineHost.LoadedLevel);
 		Assert.True(FacebookAndroid.isSessionValid());
+		s.Run("press settings-twitter.png");
+		Assert.True(s.Logged("[twitter] login requested"));
+		Assert.Equal(1, s.Count("[facebook] login requested"));
 		Assert.True(s.Logged("[email] to support@webslinger.example, subject Web-slinger Support"));
 		s.Run("press button-2x.png");
 		Assert.True(Hidden("frame"));
