@@ -49,16 +49,21 @@ public class AnimationEvents : MonoBehaviour {
 		}
 		
 		// Web meshes show while the sling clip is between 24% and 64% of its length, and hide
-		// after that.
+		// once after that.
 		if 	(animation["sling"].normalizedTime > slingValueEnd) 
 		{
-			Debug.Log("Will you hide silly you ?");
-			HideWeb();
+			if (webIsOn)
+			{
+				Debug.Log("Will you hide silly you ?");
+				webIsOn = false;
+				StartCoroutine(HideWeb());
+			}
 		}
 		else if (!webIsOn && 
 		animation["sling"].normalizedTime > slingValueBegin) 
 		{
 			Debug.Log("Will you appear sily you ?");
+			webIsOn = true;
 			ShowWeb();
 		}
 	}

@@ -375,6 +375,9 @@ public class BSTLFightController : MonoBehaviour {
 		lizardAnimation.Stop();
 		spideySenseAnimation.Stop();
 		spideySenseAnimation.gameObject.SetActiveRecursively(false);
+
+		//Stop the fight rounds
+		StopAllCoroutines();
 	}
 	
 	

@@ -307,10 +307,14 @@ public class CameraController : MonoBehaviour
         isButtonPushed = false;
     }
 
+    private IEnumerator fovChange;
+
     private void changeFOVTo(float duration, float new_fov)
     {
-        StopCoroutine("CameraChangeFovTo");
-        StartCoroutine(CameraChangeFovTo(duration, new_fov));
+        if (fovChange != null)
+            StopCoroutine(fovChange);
+        fovChange = CameraChangeFovTo(duration, new_fov);
+        StartCoroutine(fovChange);
     }
     
     private IEnumerator CameraChangeFovTo(float duration, float new_fov)
@@ -1341,9 +1345,10 @@ public class CameraController : MonoBehaviour
             comic_game_object.animation.Play("All-flip-back");
             current_page = 1;
             page_1_collider.SetActiveRecursively(true);
-        }else if(secondPage_hasBeenUnlocked)
+        }else
         {
-            comic_game_object.animation.Play("All-flip-back-locked");
+            if(secondPage_hasBeenUnlocked)
+                comic_game_object.animation.Play("All-flip-back-locked");
             current_page = 2;
             foreach (GameObject _object in page_2_colliders)
                 _object.SetActiveRecursively(true);

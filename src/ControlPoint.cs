@@ -460,6 +460,7 @@ void InitializePointFace()
 		Debug.Log("Saving picture at " + Application.persistentDataPath + "/face.png");
 		byte[] bytes = newTex.EncodeToPNG();
 		File.WriteAllBytes (Application.persistentDataPath + "/face.png", bytes);
+		Destroy(screenShot);
 
 
 		// Log a metrics event if this is the first time they have taken a picture/finished the first page
@@ -583,8 +584,8 @@ void InitializePointFace()
 	
 	void drawSimple()
 	{
-		// drawSimple does not reset current_index, so it only indexes correctly if something else
-		// set it to 0 first.
+		// current_index restarts at 0 every frame, as in drawEars.
+		current_index = 0;
 		for(int a = 0; a < listSize ;a++)
 		{
 			//Used to modulo

@@ -160,9 +160,9 @@ public class DVDTrackableEventHandler : MonoBehaviour,
     
     protected virtual void OnTrackingLost()
     {
-		// Returns early when the character object is missing or destroyed, leaving the flag
-		// unchanged.
-		if (!spideyAR) {
+		// Returns early when the character object is missing or destroyed, or another target holds
+		// it, leaving the flag unchanged.
+		if (!spideyAR || (trackableFound && spideyAR.transform.parent != transform)) {
 			return;
 		}
 		

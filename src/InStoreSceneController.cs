@@ -423,7 +423,7 @@ public class InStoreSceneController : MeetSpideySceneController {
     public virtual IEnumerator RotateHangingSpideyTowardsCamera(float timeToRotate) {
         float elapsedTime = 0;
 
-        Quaternion initialRotation = spideyModelRotate.localRotation;
+        Quaternion initialRotation = spideyModelRotate.rotation;
         Quaternion targetRotation = 
             Quaternion.LookRotation(Camera.mainCamera.transform.position - spideyModelRotate.position);
 

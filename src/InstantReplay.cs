@@ -43,20 +43,23 @@ public class InstantReplay : MonoBehaviour
 	{
 		if(m_Capturing)
 		{
-			// The AR camera renders into texture m_CaptureCount this frame. The plane shows that
-			// same texture while capture runs.
-			m_ARCamera.targetTexture = m_RenderTextureArray[m_CaptureCount];
-			m_RenderPlane.renderer.material.mainTexture = m_RenderTextureArray[m_CaptureCount];
-
-			++m_CaptureCount;
 			if(m_CaptureCount == FRAME_COUNT)
 			{
-				// After the last texture the AR camera renders to the screen again.
+				// Once the last texture has been rendered the AR camera renders to the screen again.
 				m_ARCamera.targetTexture = null;
 				m_OrthoCamera.gameObject.SetActiveRecursively(false);
 				m_Capturing = false;
 				m_CaptureCount = 0;
-			}			
+			}
+			else
+			{
+				// The AR camera renders into texture m_CaptureCount this frame. The plane shows that
+				// same texture while capture runs.
+				m_ARCamera.targetTexture = m_RenderTextureArray[m_CaptureCount];
+				m_RenderPlane.renderer.material.mainTexture = m_RenderTextureArray[m_CaptureCount];
+
+				++m_CaptureCount;
+			}
 		}
 
 		if(m_PlayingBack)
@@ -77,6 +80,7 @@ public class InstantReplay : MonoBehaviour
 			if(m_PlaybackFrame == FRAME_COUNT)
 			{
 				m_PlayingBack = false;
+				m_OrthoCamera.gameObject.SetActiveRecursively(false);
 			}
 		}
 	}

@@ -124,10 +124,11 @@ public class LizardController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Toggles renderers only; the colliders stay enabled, so hidden taps can still be hit by the
-	/// raycast.
+	/// Toggles the renderers and the colliders, so hidden taps cannot be hit by the raycast.
 	/// </summary>
 	void ShowTaps (bool show) {
+		tap1.enabled = show;
+		tap2.enabled = show;
 		foreach (Renderer rend in tap1.GetComponentsInChildren<Renderer>(true))
 			rend.enabled = show;
 		foreach (Renderer rend in tap2.GetComponentsInChildren<Renderer>(true))

@@ -124,10 +124,8 @@ public class Menu : MonoBehaviour
 		// Receives the label of the tapped button in the web shooter download alert.
 		// DownloadWebShooter compares it to "Download Now", so that string and the label passed to
 		// showAlert must stay equal.
-		EtceteraAndroidManager.alertButtonClickedEvent += delegate(string buttonName)
-		{
-			DownloadWebShooter(buttonName);
-		};
+		// OnDestroy removes it, so only the menu on screen answers.
+		EtceteraAndroidManager.alertButtonClickedEvent += DownloadWebShooter;
 	}
 
 	void Start()
@@ -340,6 +338,7 @@ public class Menu : MonoBehaviour
 	void OnDestroy()
 	{
 		QualitySettings.antiAliasing = 0;
+		EtceteraAndroidManager.alertButtonClickedEvent -= DownloadWebShooter;
 	}
 	
 	void DisplayPopup(string popupName)
@@ -425,7 +424,7 @@ public class Menu : MonoBehaviour
 		}
 
 		//Go colored
-		if(Input.GetButtonUp("Fire1") && !isPopupVisible)
+		if(Input.GetButtonDown("Fire1") && !isPopupVisible)
 		{
 			RaycastHit objectHit = new RaycastHit();
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);

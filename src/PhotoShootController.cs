@@ -231,6 +231,7 @@ public class PhotoShootController : MonoBehaviour
         arCamera.transform.position = originalPosition;
 		// Frees the previous capture so repeated retakes do not leak textures.
 		Destroy(TakeFacePicture.lastFrame);
+		thirdStage = false;
     }
 
     private void SwapCameras()

@@ -95,7 +95,8 @@ public class PizzaTrackableEventHandler : MonoBehaviour, ITrackableEventHandler 
 	
 	protected virtual void OnTrackingLost() {
 
-		if (!lizardAR) {
+		// Another box target that holds the character keeps it.
+		if (!lizardAR || (trackableFound && lizardAR.transform.parent != transform)) {
 			return;
 		}
 

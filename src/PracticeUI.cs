@@ -47,7 +47,8 @@ public class PracticeUI : MonoBehaviour
         back.normalTouchOffsets = new UIEdgeOffsets(30);
         back.onTouchDown += (UIButton sender) =>
         {
-            StartCoroutine(ReturnToMenu());
+            StopCoroutine("ReturnToMenu");
+            StartCoroutine("ReturnToMenu");
         };
     }
 
@@ -66,8 +67,9 @@ public class PracticeUI : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			// Escape is the Android back key. Every press starts another ReturnToMenu.
-			StartCoroutine(ReturnToMenu());
+			// Escape is the Android back key. A press restarts ReturnToMenu, so only one runs.
+			StopCoroutine("ReturnToMenu");
+			StartCoroutine("ReturnToMenu");
 		}
 	}
 

@@ -145,9 +145,12 @@ public class SpideyController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Hides or shows the three tap markers together; their colliders are not changed.
+	/// Hides or shows the three tap markers together, colliders included.
 	/// </summary>
 	void ShowTaps (bool show) {
+		Smantap1.enabled = show;
+		Smantap2.enabled = show;
+		Smantap3.enabled = show;
 		foreach (Renderer rend in Smantap1.GetComponentsInChildren<Renderer>(true))
 			rend.enabled = show;
 		foreach (Renderer rend in Smantap2.GetComponentsInChildren<Renderer>(true))

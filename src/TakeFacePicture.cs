@@ -109,6 +109,8 @@ public class TakeFacePicture : MonoBehaviour {
         screenShot.Apply ();
         yield return new WaitForEndOfFrame ();
         Camera.main.targetTexture = null;
+		Destroy(lastFrame);
+		lastFrame = screenShot;
 		screenShotTexture.mainTexture = screenShot;
         yield return new WaitForEndOfFrame ();
 		// Moves the camera 5 units right, onto the cropping plane that ScaleToFit placed at that

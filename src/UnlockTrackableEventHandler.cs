@@ -46,6 +46,11 @@ public class UnlockTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
     {
 		tracker_name = mTrackableBehaviour.TrackableName;
 		
+		foreach (Renderer component in GetComponentsInChildren<Renderer>(true)) {
+			component.enabled = true;
+		}
+		isTracking=true;
+		
 		// On First Find checkUnlock
 		unlockManager.CheckIfTracker_CanUnlock( tracker_name );
 		

@@ -111,6 +111,8 @@ public class BringSpideyToLifeTests
 		Assert.Contains("event Pizza box activation", FlurryAndroid.Events);
 		Assert.True(Hidden("lizzard_popup") && Hidden("hashmarks"));
 		Assert.False(Shown("Tap1"));
+		s.Run("tap Tap1");
+		Assert.True(Lizard.lizardAnimation.IsPlaying("Lizard Entrance"));
 		s.Run("wait 0.6");
 		Assert.True(Shown("Tap1") && Shown("Tap2"));
 

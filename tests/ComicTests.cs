@@ -155,6 +155,7 @@ public class ComicTests
 	[Theory]
 	[InlineData(1, 1, 1, 4)]
 	[InlineData(1, 0, 0, 2)]
+	[InlineData(0, 0, 0, 1)]
 	public void AllPagesStitchTheUnlockedPagesSideBySide(int first, int second, int third, int pages)
 	{
 		using Session s = Session.WithTriggers("Comic", first, second, third);
@@ -186,6 +187,7 @@ public class ComicTests
 
 		RenderTexture[] frames = Session.Field<RenderTexture[]>(Replay, "m_RenderTextureArray");
 		Material plane = Replay.m_RenderPlane.renderer.material;
+		Assert.NotNull(Session.Field<Color[]>(frames[9], "pixels"));
 		s.Run("gui Replay", "gui Capture");
 		Assert.False(InstantReplay.m_Capturing);
 		// Three frames of 1/30 s each; frame 0 already showed twice during the two commands.
@@ -194,6 +196,7 @@ public class ComicTests
 			shown += System.Array.IndexOf(frames, plane.mainTexture);
 		Assert.Equal("011122233344455566677788899999", shown);
 		Assert.False(Session.Field<bool>(Replay, "m_PlayingBack"));
+		Assert.True(GameObject.Find("ReplayCamera") == null);
 
 		// A share raises the capture flag again: a new capture of ten frames.
 		s.Run("press button-next.png", "wait 0.3", "press icon-mail.png", "frames 12");

@@ -13,6 +13,7 @@ public class DVDUnlockTests
 	{
 		using Session s = Session.WithTriggers("DVD_Unlock", 0, 0, 0);
 		s.Run("show ComicPage1", "wait 1");
+		Assert.True(Session.Find<UnlockTrackableEventHandler>("ComicPage1").isTracking);
 		Assert.Equal(1f, Alpha("unlock_Success"));
 		Assert.Equal(1, Pref("FirstTriggerHasBeenUnlocked"));
 		Assert.Equal(1, Pref("ComicPage1"));

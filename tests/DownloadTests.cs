@@ -5,11 +5,13 @@ public class DownloadTests
 {
 	static readonly string[] Downloadable = { "Practice", "MeetSpidey_InStore", "MeetSpidey_Flyer", "MeetSpidey_TruckAndComic" };
 
-	static Session AskForWebshooter(string answer)
+	static Session AskForWebshooter(string answer, bool menuAgain = false)
 	{
 		Session s = new Session();
-		s.Run("tap Button_WebShooter_Off_G", "alert Download Now");
+		if (menuAgain) SceneLoader.loadScene("Menu");
+		s.Run("frames 2", "tap Button_WebShooter_Off_G", "alert Download Now");
 		Assert.Equal("Web-slinger", EtceteraAndroid.ShownAlertTitle);
+		Assert.Equal("Menu", EngineHost.LoadedLevel);
 		s.Run("alert " + answer, "wait 1");
 		return s;
 	}
@@ -34,8 +36,9 @@ public class DownloadTests
 	[Fact]
 	public void AsIGoCachesOnlyTheAskedScene()
 	{
-		using Session s = AskForWebshooter("As I Go");
+		using Session s = AskForWebshooter("As I Go", true);
 		Assert.Equal("Practice", EngineHost.LoadedLevel);
+		Assert.Equal(1, s.Count("[scene] Practice loaded"));
 		Assert.Equal(1, PlayerPrefs.GetInt("SceneCache_Practice_1.0"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SceneCache_MeetSpidey_Flyer_1.0"));
 		Assert.False(PlayerPrefs.HasKey("PromptDownloadFromLaunch_1.0"));

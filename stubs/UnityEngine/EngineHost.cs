@@ -312,10 +312,10 @@ namespace UnityEngine
 			return r.handle;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
+		internal static void StopCoroutines(MonoBehaviour owner, string name, IEnumerator body = null)
 		{
 			foreach (Routine r in routines.ToArray())
-				if (r.owner == owner && (name == null || r.name == name)) { routines.Remove(r); r.handle.done = true; }
+				if (r.owner == owner && (body != null ? r.body == body : name == null || r.name == name)) { routines.Remove(r); r.handle.done = true; }
 		}
 
 		static void Advance(Routine r)

@@ -171,6 +171,7 @@ namespace UnityEngine
 			return m == null ? null : EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
+		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, null, routine); }
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
 		public static void print(object message) { Debug.Log(message); }
 
