@@ -30,7 +30,7 @@ public class AnimationEvents : MonoBehaviour {
 			// Only runs when no object named "Spawner" exists. Each web consumes one hit point
 			// that Practice queued; Dequeue on an empty queue throws InvalidOperationException.
 			GameObject web = Instantiate(webPrefab,Practice.lastShotPositionQ.Dequeue(),Quaternion.Euler(new Vector3(0,0,Random.Range(0.0f,359.0f)))) as GameObject;
-			Renderer webRenderer = web.GetComponentInChildren<Renderer>() as Renderer;
+			Renderer webRenderer = web.GetComponentInChildren<Renderer>();
 			// The web stays fully visible for 0.8 s, then fades at rate 2 and is destroyed.
 			yield return new WaitForSeconds(0.8f);
 			while (webRenderer.material.color.a > 0.01f) {

@@ -20,7 +20,7 @@ public class Initialization : MonoBehaviour {
 	}
 	
 	private IEnumerator Start() {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         
 		SceneLoader.loadScene("Menu");
 		

@@ -332,7 +332,7 @@ public class Menu : MonoBehaviour
 		Debug.Log(QualitySettings.antiAliasing);
 		SceneLoader.Instance.UpdateSplashImage ();
 		// Keeps the screen on while the menu is open.
-		Screen.sleepTimeout= (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout= SleepTimeout.NeverSleep;
 	}
 
 	void OnDestroy()

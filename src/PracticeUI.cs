@@ -18,7 +18,7 @@ public class PracticeUI : MonoBehaviour
     {
 		// MetricsController must exist, because GameObject.Find returns null otherwise and
 		// GetComponent would throw. The null check covers only a missing component.
-		flurry = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>() as FlurryMetricsController;
+		flurry = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>();
 		if (flurry != null)
 		{
 			flurry.EnableTracker("WebshooterPractice");

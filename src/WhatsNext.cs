@@ -12,7 +12,7 @@ public class WhatsNext : MonoBehaviour {
 	void Start() {
 		// flurry is not null-checked here. Both link handlers call it, so MetricsController and
 		// its component must exist.
-		flurry = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>() as FlurryMetricsController;
+		flurry = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>();
 		
 		//---------------------------------------
 		// Top Bar
