@@ -41,8 +41,7 @@ public class FlyerSceneController : MeetSpideySceneController {
     private float timePassedSinceSpideySpoke;
 
     public override GameObject GetStartPosition() {
-        GameObject startPosition = GameObject.Find("FlyerScene_Start");
-        return startPosition;
+        return GameObject.Find("FlyerScene_Start");
         
     }
 

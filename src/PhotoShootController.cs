@@ -75,7 +75,6 @@ public class PhotoShootController : MonoBehaviour
         // Unity's default plane is 10 units across, so dividing by 10 gives the scale that makes
         // it exactly screen high.
         height = height / 10;
-		height = height;
 
 		Destroy(videoFeedPlane);
 		Destroy(mainCamera.gameObject);

@@ -165,8 +165,7 @@ public class PhotoUI : MonoBehaviour
         previewBG.hidden = true;
 
         // Setup metric tracking
-        GameObject go = GameObject.Find("MetricsController");
-        flurry = go.GetComponent<FlurryMetricsController>();
+        flurry = GameObject.Find("MetricsController").GetComponent<FlurryMetricsController>();
 
         //set up top banner
         UISprite topBar =topBanner.addSprite("blank-bar-horizontal-slice.png");
@@ -574,8 +573,7 @@ public class PhotoUI : MonoBehaviour
             // If the reference has been lost, the parent is looked up by name so the old scene can
             // still be destroyed.
             if(!sceneParent){
-                GameObject gObj = GameObject.Find("SceneParent");
-                sceneParent = gObj;
+                sceneParent = GameObject.Find("SceneParent");
             }
             Destroy(sceneParent);
         }

@@ -42,8 +42,7 @@ public class SceneLoader : MonoBehaviour
 	{
 		Instance = this;
 		DontDestroyOnLoad(gameObject);
-		TextAsset bundleData = Resources.Load("bundleversion", typeof(TextAsset)) as TextAsset;
-		version = bundleData.text;
+		version = (Resources.Load("bundleversion", typeof(TextAsset)) as TextAsset).text;
 		UpdateSplashImage();
 	}
 
