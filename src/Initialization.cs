@@ -10,9 +10,9 @@ public class Initialization : MonoBehaviour {
 
 	private void Awake()
 	{
-		EtceteraAndroidManager.alertButtonClickedEvent += ( obj ) =>
+		EtceteraAndroidManager.alertButtonClickedEvent += ( buttonName ) =>
 		{
-			TryInitialDownload(obj);
+			TryInitialDownload(buttonName);
 		};
 		
 		// Kept alive so the alert callback and the coroutines outlive the scene change in Start.
@@ -29,8 +29,8 @@ public class Initialization : MonoBehaviour {
 	
 	bool clickedThru;
 	
-	void TryInitialDownload(string obj) {
-        if (obj == "All Now") {
+	void TryInitialDownload(string buttonName) {
+        if (buttonName == "All Now") {
             // start download all
             if (Application.internetReachability == NetworkReachability.NotReachable) {
                 string alertTitle = "Oops!";
@@ -45,13 +45,13 @@ public class Initialization : MonoBehaviour {
 				beginDownload = true;
 				SceneLoader.Instance.isInitialDownload = true;
 				SceneLoader.Instance.UpdateSplashImage();
-				Debug.Log(obj +" button pressed");
+				Debug.Log(buttonName +" button pressed");
 			}
         }
 		
 		else
 		{
-			Debug.Log(obj +" button pressed");
+			Debug.Log(buttonName +" button pressed");
 		}
 		
 		// Set on every button press, including the no-internet case, so RetryDownload's wait loop

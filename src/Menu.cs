@@ -648,11 +648,11 @@ public class Menu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// obj is the label of the tapped alert button. "Later" does nothing.
+	/// buttonName is the label of the tapped alert button. "Later" does nothing.
 	/// </summary>
-	void DownloadWebShooter(string obj)
+	void DownloadWebShooter(string buttonName)
 	{
-		if (obj == "Download Now")
+		if (buttonName == "Download Now")
 		{
 			SceneLoader.loadScene("Practice");
 		}

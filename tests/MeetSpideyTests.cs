@@ -11,9 +11,9 @@ public class MeetSpideyTests
 		return new Session("MeetSpidey", () => { EngineHost.ScreenWidth = 1080; EngineHost.ScreenHeight = 1920; }).Run("wait 1");
 	}
 	static PhotoUI UI { get { return Session.Find<PhotoUI>("PhotoUI"); } }
-	static T F<T>(string field) { return Session.Field<T>(UI, field); }
-	static bool Popup(int i) { return !F<UIAbsoluteLayout[]>("popUpLayouts")[i].hidden; }
-	static bool Hidden(string button) { return F<UIElement>(button).hidden; }
+	static T PhotoField<T>(string field) { return Session.Field<T>(UI, field); }
+	static bool Popup(int i) { return !PhotoField<UIAbsoluteLayout[]>("popUpLayouts")[i].hidden; }
+	static bool Hidden(string button) { return PhotoField<UIElement>(button).hidden; }
 
 	[Fact]
 	public void HubShowsOnePopupAtATimeStreamsTheChosenSceneAndGoesHomeWithTheTrackerEnded()
@@ -112,13 +112,13 @@ public class MeetSpideyTests
 	public void CallToActionAndRefreshShowOnlyWhenTheSceneAllowsAndNoMenuIsUp()
 	{
 		using Session s = Hub();
-		UIButton cta = F<UIButton>("btnCallToAction");
+		UIButton cta = PhotoField<UIButton>("btnCallToAction");
 		s.Run("press photo-slider-flyer.png", "press btn-download-10.png", "wait 1", "show flyer", "wait 7");
-		Assert.Equal(F<Vector3>("callToActionHide"), cta.position);
+		Assert.Equal(PhotoField<Vector3>("callToActionHide"), cta.position);
 		s.Run("wait 2");
-		Assert.Equal(F<Vector3>("callToActionShow"), cta.position);
+		Assert.Equal(PhotoField<Vector3>("callToActionShow"), cta.position);
 		s.Run("press photo-banner-tab-down.png", "wait 1");
-		Assert.Equal(F<Vector3>("callToActionHide"), cta.position);
+		Assert.Equal(PhotoField<Vector3>("callToActionHide"), cta.position);
 		Assert.True(Hidden("refreshButton"));
 
 		s.Run("press photo-slider-comic.png", "press btn-download-16.png", "wait 1", "show comic", "wait 4");
@@ -156,7 +156,7 @@ public class MeetSpideyTests
 		s.Run("press button-camera.png", "frames 1");
 		Assert.True(s.Logged("[audio] camera-shutter"));
 		Rect r = UI.cm.previewRect;
-		Assert.Equal(new Vector2(r.width * 1.05f, r.height * 1.04f), new Vector2(F<UISprite>("previewBG").width, F<UISprite>("previewBG").height));
+		Assert.Equal(new Vector2(r.width * 1.05f, r.height * 1.04f), new Vector2(PhotoField<UISprite>("previewBG").width, PhotoField<UISprite>("previewBG").height));
 		Assert.True(UI.shareMenuIsUp && UI.cm.preview.enabled);
 		string photo = UI.cm.ScreenshotPath;
 		Assert.True(File.Exists(photo));
